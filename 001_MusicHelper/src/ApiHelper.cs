@@ -23,7 +23,9 @@ namespace MusicHelper
         {
             string url = $"http://{Ip}/getdata.aspx?source={m.Source}&id={m.Id}&name={m.Name}&artist={m.Artist}&album={m.Album}&picid={m.PicId}";
             var json = HttpHelper.Get(url, false);
-            m = Music.JsonToList(json)[0];
+            var data = Music.JsonToList(json)[0];
+            m.Url = data.Url;
+            m.Lrc = data.Lrc;
             return HttpHelper.CheckUri(m.Url);
         }
         /// <summary>
