@@ -46,18 +46,16 @@ namespace MusicServer
             listener.Start();
             new Thread(() =>
             {
-                while (listener.IsListening)
+                try
                 {
-                    HttpListenerContext context;
-                    try
+                    while (true)
                     {
-                        context = listener.GetContext();
+                        Handle(listener.GetContext());
                     }
-                    catch (Exception)
-                    {
-                        return;
-                    }
-                    Handle(context);
+                }
+                catch (Exception)
+                {
+                    // the listener was closed
                 }
             }) { IsBackground = true }.Start();
             return listener;
@@ -96,25 +94,20 @@ namespace MusicServer
                         break;
                     default:
                         var linked = catalogue.Songs.FirstOrDefault(s => s.Url != "" && s.Url == path);
-                        if (linked == null)
-                        {
-                            response.StatusCode = 404;
-                            response.Close();
-                            return;
-                        }
-                        Write(context, "audio/mpeg", Encoding.UTF8.GetBytes(linked.Id + " " + linked.Name));
-                        return;
+                        response.StatusCode = linked == null ? 404 : 200;
+                        body = linked?.Id + " " + linked?.Name;
+                        break;
                 }
-                Write(context, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(body));
+                Write(context, Encoding.UTF8.GetBytes(body));
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 response.StatusCode = 500;
-                Write(context, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes(ex.Message));
+                response.Close();
             }
         }
 
-        private static void Write(HttpListenerContext context, string contentType, byte[] bytes)
+        private static void Write(HttpListenerContext context, byte[] bytes)
         {
             if ((context.Request.Headers["Accept-Encoding"] ?? "").Contains("gzip"))
             {
@@ -128,7 +121,6 @@ namespace MusicServer
                 }
                 context.Response.AddHeader("Content-Encoding", "gzip");
             }
-            context.Response.ContentType = contentType;
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
