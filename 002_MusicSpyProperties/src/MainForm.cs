@@ -14,7 +14,7 @@ namespace MusicSpy
         private const int PageSize = 20;
         private readonly ComboBox cmbSource = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList };
         private readonly TextBox txtWord = new TextBox { Dock = DockStyle.Top };
-        private readonly Button btnSearch = new Button { Dock = DockStyle.Top, Height = 30, Text = "搜索", Image = Resources.search_normal, ImageAlign = System.Drawing.ContentAlignment.MiddleLeft };
+        private readonly Button btnSearch = new Button { Dock = DockStyle.Top, Text = "搜索", Image = Resources.search_normal };
         private readonly ListBox lstSongs = new ListBox { Dock = DockStyle.Fill };
         private readonly TextBox txtInfo = new TextBox { Dock = DockStyle.Bottom, Height = 180, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
 
@@ -28,7 +28,6 @@ namespace MusicSpy
             {
                 cmbSource.SelectedIndex = 0;
             }
-            AcceptButton = btnSearch;
             btnSearch.Click += (sender, e) => Search();
             lstSongs.DoubleClick += (sender, e) => ShowSong(lstSongs.SelectedItem as Music);
         }
