@@ -60,7 +60,10 @@ namespace MusicSpy.Tests
             Assert.False(HttpHelper.CheckUri($"http://{ApiHelper.Ip}/media/none.mp3"));
             Assert.False(HttpHelper.CheckUri("not a link"));
         }
+    }
 
+    public class ResourcesTests
+    {
         [Fact]
         public void EveryResourceIsABitmap()
         {
