@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Web;
 using Newtonsoft.Json;
 using System.Configuration;
+using System.Net;
 
 namespace MusicHelper
 {
@@ -21,7 +22,7 @@ namespace MusicHelper
         /// </summary>
         public static bool GetData(Music m)
         {
-            string url = $"http://{Ip}/getdata.aspx?source={m.Source}&id={m.Id}&name={m.Name}&artist={m.Artist}&album={m.Album}&picid={m.PicId}";
+            string url = $"http://{Ip}/getdata.aspx?source={m.Source}&id={m.Id}&name={WebUtility.UrlEncode(m.Name)}&artist={WebUtility.UrlEncode(m.Artist)}&album={WebUtility.UrlEncode(m.Album)}&picid={m.PicId}";
             var json = HttpHelper.Get(url, false);
             var data = Music.JsonToList(json)[0];
             m.Url = data.Url;
@@ -34,7 +35,7 @@ namespace MusicHelper
         public static List<Music> Search(string source, string word, int page, int num)
         {
             List<Music> list = new List<Music>();
-            string url = $"http://{Ip}/search.aspx?source={source}&word={word}&page={page}&num={num}";
+            string url = $"http://{Ip}/search.aspx?source={source}&word={WebUtility.UrlEncode(word)}&page={page}&num={num}";
             string json = HttpHelper.Get(url,true).Trim();
             list.AddRange(Music.JsonToList(json));
             return list;
@@ -44,7 +45,7 @@ namespace MusicHelper
         /// </summary>
         public static Music ReSearch(Music m, double similar)
         {
-            var url = $"http://{Ip}/research.aspx?name={m.Name}&artist={m.Artist}&similar={similar}";
+            var url = $"http://{Ip}/research.aspx?name={WebUtility.UrlEncode(m.Name)}&artist={WebUtility.UrlEncode(m.Artist)}&similar={similar}";
             var json = HttpHelper.Get(url, false);
             m = Music.JsonToList(json)[0];
             if (HttpHelper.CheckUri(m.Url) == false)
