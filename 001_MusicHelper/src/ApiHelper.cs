@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Web;
 using Newtonsoft.Json;
 using System.Configuration;
+using System.Globalization;
 using System.Net;
 
 namespace MusicHelper
@@ -45,7 +46,7 @@ namespace MusicHelper
         /// </summary>
         public static Music ReSearch(Music m, double similar)
         {
-            var url = $"http://{Ip}/research.aspx?name={WebUtility.UrlEncode(m.Name)}&artist={WebUtility.UrlEncode(m.Artist)}&similar={similar}";
+            var url = $"http://{Ip}/research.aspx?name={WebUtility.UrlEncode(m.Name)}&artist={WebUtility.UrlEncode(m.Artist)}&similar={similar.ToString(CultureInfo.InvariantCulture)}";
             var json = HttpHelper.Get(url, false);
             m = Music.JsonToList(json)[0];
             if (HttpHelper.CheckUri(m.Url) == false)

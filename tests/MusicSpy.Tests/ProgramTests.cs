@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Reflection;
@@ -50,6 +51,16 @@ namespace MusicSpy.Tests
         public void ReSearchFindsTheSongInAnotherSourceOrThrows()
         {
             Assert.Equal("tencent", ApiHelper.ReSearch(new Music { Name = "Rainy Road", Artist = "The Walkers" }, 0.8).Source);
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("tencent", ApiHelper.ReSearch(new Music { Name = "Rainy Road", Artist = "The Walkers" }, 0.8).Source);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
             var ex = Assert.Throws<Exception>(() => ApiHelper.ReSearch(new Music { Name = "Lost Tape", Artist = "Nobody" }, 0.8));
             Assert.Equal("对不起,未能找到你想要的歌曲资源", ex.Message);
         }
