@@ -161,10 +161,7 @@ namespace MusicHelper
 
         public override string ToString()
         {
-            Artist = CommonHelper.RemoveInvalidFile(Artist);
-            Name = CommonHelper.RemoveInvalidFile(Name);
-            Album = CommonHelper.RemoveInvalidFile(Album);
-            return $"{Artist} - {Name}";
+            return $"{CommonHelper.RemoveInvalidFile(Artist)} - {CommonHelper.RemoveInvalidFile(Name)}";
         }
     }
 }
