@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Web;
 using Newtonsoft.Json;
 using System.Configuration;
 using System.Globalization;
