@@ -104,7 +104,6 @@ namespace MusicHelper
         /// </summary>
         public static List<Music> TableToModel(DataTable dt)
         {
-            ModelConvertHelper<Music> modelConvertHelper = new ModelConvertHelper<Music>();
             return ModelConvertHelper<Music>.DataTableToList(dt);
         }
         /// <summary>
