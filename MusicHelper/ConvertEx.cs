@@ -32,7 +32,7 @@ namespace MusicHelper
         /// <summary>
         /// DataTable转Json数组，每行一个对象
         /// </summary>
-        public static string DateTableToJson(DataTable dt)
+        public static string DataTableToJson(DataTable dt)
         {
             return JsonConvert.SerializeObject(dt);
         }

@@ -111,7 +111,7 @@ namespace MusicHelper
         /// </summary>
         public static string ListToJson(List<Music> list)
         {
-            return ConvertEx.DateTableToJson(ModelToTable(list));
+            return ConvertEx.DataTableToJson(ModelToTable(list));
         }
         /// <summary>
         /// Json对象转列表
